@@ -14,8 +14,8 @@ namespace FontsExtractor
         {
             _fileName = fileName;
             // The fonts folder is created beside the presentation, at the path before the last
-            // backslash.
-            int i = fileName.LastIndexOf('\\');
+            // directory separator.
+            int i = fileName.LastIndexOf(Path.DirectorySeparatorChar);
             _path = fileName.Substring(0, i);
             _fontOutputPath = _path + "\\fonts";
             Directory.CreateDirectory(_fontOutputPath);
@@ -74,7 +74,7 @@ namespace FontsExtractor
                         var range = shape.TextFrame.TextRange;
                         for (int i = 0; i < range.Length; ++i)
                         {
-                            var font = range.Characters(i, 1).Font;
+                            var font = range.Characters(i + 1, 1).Font;
                             // Each font name is kept only once.
                             if (!_fontNames.Contains(font.Name))
                             {
