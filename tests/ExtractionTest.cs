@@ -17,7 +17,7 @@ namespace FontsExtractor.Tests
             Directory.CreateDirectory(folder);
             string deck = Path.Combine(folder, "deck.pptx");
             File.Copy("deck.pptx", deck);
-            Type type = typeof(Microsoft.Office.Interop.PowerPoint.Application).Assembly.GetType("FontsExtractor.PPTFontsExtractor");
+            Type type = Type.GetType("FontsExtractor.PPTFontsExtractor, FontsExtractor");
             object extractor = Activator.CreateInstance(type, BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { deck }, null);
             type.GetMethod("ExtractFonts").Invoke(extractor, null);
 
