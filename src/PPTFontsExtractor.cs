@@ -52,6 +52,7 @@ namespace FontsExtractor
             RegistryKey registry = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion\\Fonts");
             string[] vns = registry.GetValueNames();
             List<KeyValuePair<String, String>> valuePair = vns.Select(s => { return new KeyValuePair<String, String>(s, (String)registry.GetValue(s)); }).ToList();
+            registry.Close();
             foreach (string fontName in _fontNames)
             {
                 // Matching is by substring of the registry value name, so one font name can add
