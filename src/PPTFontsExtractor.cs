@@ -50,8 +50,7 @@ namespace FontsExtractor
         private void GetCorrespondingFontFiles()
         {
             RegistryKey registry = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion\\Fonts");
-            string[] vns = registry.GetValueNames();
-            List<KeyValuePair<String, String>> valuePair = vns.Select(s => { return new KeyValuePair<String, String>(s, (String)registry.GetValue(s)); }).ToList();
+            List<KeyValuePair<String, String>> valuePair = registry.GetValueNames().Select(s => { return new KeyValuePair<String, String>(s, (String)registry.GetValue(s)); }).ToList();
             registry.Close();
             foreach (string fontName in _fontNames)
             {
