@@ -57,7 +57,7 @@ namespace FontsExtractor
                 // Matching is by substring of the registry value name, so one font name can add
                 // several files (for example "Arial" also matches "Arial Bold"), and the same file
                 // can be added more than once.
-                _fontFileNames.AddRange(valuePair.FindAll(p => p.Key.Contains(fontName)).Select(p => p.Value).ToList());
+                _fontFileNames.AddRange(valuePair.FindAll(p => p.Key.Contains(fontName)).Select(p => p.Value));
             }
         }
         private void GetAllUsedFontNames()
