@@ -50,14 +50,14 @@ namespace FontsExtractor
         private void GetCorrespondingFontFiles()
         {
             RegistryKey registry = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion\\Fonts");
-            List<KeyValuePair<String, String>> valuePair = registry.GetValueNames().Select(s => { return new KeyValuePair<String, String>(s, (String)registry.GetValue(s)); }).ToList();
+            List<KeyValuePair<String, String>> valuePairs = registry.GetValueNames().Select(s => { return new KeyValuePair<String, String>(s, (String)registry.GetValue(s)); }).ToList();
             registry.Close();
             foreach (string fontName in _fontNames)
             {
                 // Matching is by substring of the registry value name, so one font name can add
                 // several files (for example "Arial" also matches "Arial Bold"), and the same file
                 // can be added more than once.
-                _fontFileNames.AddRange(valuePair.FindAll(p => p.Key.Contains(fontName)).Select(p => p.Value));
+                _fontFileNames.AddRange(valuePairs.FindAll(p => p.Key.Contains(fontName)).Select(p => p.Value));
             }
         }
         private void GetAllUsedFontNames()
